@@ -29,35 +29,24 @@ namespace KNmMpfacBD.Tests
             host.Abort();
         }
 
-        private KNmMpfac Conectar(string usuario, out object datos, out string error, out int resultado)
+        private KNmMpfac Conectar()
         {
             KNmMpfac cliente = new KNmMpfac();
             cliente.Set_Appserver("localhost:" + puerto, "KNmMpfac");
-            resultado = cliente.ProgramLogin(new object[] { usuario }, out datos, out error);
-            return cliente;
-        }
-
-        private KNmMpfac Conectar()
-        {
             object datos;
             string error;
-            int resultado;
-            KNmMpfac cliente = Conectar("ana", out datos, out error, out resultado);
-            Assert.Equal(0, resultado);
+            Assert.Equal(0, cliente.ProgramLogin(new object[] { "ana" }, out datos, out error));
+            Assert.Equal(new object[] { "ana" }, (object[])datos);
             return cliente;
         }
 
         [Fact]
         public void ProgramLogin_devuelve_los_datos_o_el_error_del_servidor()
         {
+            KNmMpfac cliente = Conectar();
             object datos;
             string error;
-            int resultado;
-            Conectar("ana", out datos, out error, out resultado);
-            Assert.Equal(0, resultado);
-            Assert.Equal(new object[] { "ana" }, (object[])datos);
-            Conectar("", out datos, out error, out resultado);
-            Assert.Equal(1, resultado);
+            Assert.Equal(1, cliente.ProgramLogin(new object[] { "" }, out datos, out error));
             Assert.Equal("Falta el usuario", error);
         }
 
