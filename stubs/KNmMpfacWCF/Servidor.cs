@@ -25,8 +25,8 @@ namespace KNmMpfacWCF
         static void Main(string[] args)
         {
             int puerto = args.Length > 0 ? int.Parse(args[0]) : 8733;
-            Abrir(puerto);
-            Console.WriteLine("Servidor Kactus (stand-in) en net.tcp://localhost:" + puerto + "/KNmMpfac");
+            ServiceHost host = Abrir(puerto);
+            Console.WriteLine("Servidor Kactus (stand-in) en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
