@@ -48,6 +48,9 @@ namespace KNmMpfacBD.Tests
             string error;
             Assert.Equal(1, cliente.ProgramLogin(new object[] { "" }, out datos, out error));
             Assert.Equal("Falta el usuario", error);
+            host.Close();
+            host = Servidor.Abrir(puerto);
+            Assert.Equal(1, cliente.ProgramLogin(new object[] { "ana" }, out datos, out error));
         }
 
         [Fact]
