@@ -7,7 +7,7 @@ namespace KNmMpfacBD
     [ComVisible(true)]
     public interface IKNmMpfac
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String server, String service);
         Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);        
         Int32 Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();

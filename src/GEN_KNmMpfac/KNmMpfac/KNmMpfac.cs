@@ -19,8 +19,8 @@ namespace KNmMpfacBD
         private Object g_data_in;
         private Object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_service;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KNmMpfac()
@@ -30,16 +30,16 @@ namespace KNmMpfacBD
 
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string service)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<KNmMpfacBD.ServiceReference.IKNmMpfacWCF>(valueA, valueB).Channel;
+            g_server = server;
+            g_service = service;
+            com = new ServiceWrapper<KNmMpfacBD.ServiceReference.IKNmMpfacWCF>(server, service).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
