@@ -266,9 +266,9 @@ namespace KNmMpfacBD
             {
                 g_data_in = p_data_in;
                 Object[] param = (Object[])p_data_in;
-                object[] pDataOUt;
-                int i = com.ProgramLogin(param, out pDataOUt, out p_txtError);                
-                p_data_out = pDataOUt;                
+                object[] pDataOut;
+                int i = com.ProgramLogin(param, out pDataOut, out p_txtError);                
+                p_data_out = pDataOut;                
                 return i;               
             }
             catch (FaultException e)
@@ -302,9 +302,9 @@ namespace KNmMpfacBD
             try
             {
                 int i;
-                object[] pDataOUt;
-                i = com.Generic(param, out pDataOUt);
-                pDataOUT = pDataOUt;
+                object[] pDataOut;
+                i = com.Generic(param, out pDataOut);
+                pDataOUT = pDataOut;
                 return i;
             }
             catch (FaultException e)
