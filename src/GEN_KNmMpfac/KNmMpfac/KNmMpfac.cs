@@ -401,8 +401,7 @@ namespace KNmMpfacBD
             try
             {
                 object[] aux = (object[])pDataIN;
-                int i = com.GenerarRMT(aux);                              
-                return i;
+                return com.GenerarRMT(aux);
             }
             catch (FaultException e)
             {
